@@ -8,50 +8,71 @@ using Xunit;
 
 namespace KBiIxnonorBD.Tests
 {
-    public class ServidorPrueba : IDisposable
+    // Cada prueba abre su propio servidor: el listener net.tcp de Mono pierde a veces una conexion nueva tras cerrar otra
+    public class KBiIxnonorTests : IDisposable
     {
-        public ServiceHost Host = ServidorKBiIxnonor.Abrir(18090, "KBiIxnonor");
+        static int ultimoPuerto = 18090;
+        int puerto = Interlocked.Increment(ref ultimoPuerto);
+        ServiceHost host;
+
+        public KBiIxnonorTests()
+        {
+            host = Abrir(puerto);
+        }
 
         public void Dispose()
         {
-            Host.Close();
+            host.Close();
         }
-    }
 
-    public class KBiIxnonorTests : IClassFixture<ServidorPrueba>
-    {
-        static KBiIxnonor Conectar(int puerto = 18090, string usuario = "ADMIN")
+        // Mono tarda unos segundos en liberar el puerto de un host cerrado
+        static ServiceHost Abrir(int puerto)
+        {
+            for (int intento = 0; ; intento++)
+            {
+                try { return ServidorKBiIxnonor.Abrir(puerto, "KBiIxnonor"); }
+                catch (Exception) when (intento < 30) { Thread.Sleep(1000); }
+            }
+        }
+
+        KBiIxnonor Nuevo()
         {
             var kactus = new KBiIxnonor();
             kactus.Set_Appserver("127.0.0.1:" + puerto, "KBiIxnonor");
+            return kactus;
+        }
+
+        KBiIxnonor Conectar()
+        {
+            var kactus = Nuevo();
             object datos;
             string error;
-            Assert.Equal(0, kactus.ProgramLogin(new object[] { usuario }, out datos, out error));
+            Assert.Equal(0, kactus.ProgramLogin(new object[] { "ADMIN" }, out datos, out error));
             return kactus;
         }
 
         [Fact]
         public void Set_Appserver_conecta_y_ProgramLogin_devuelve_el_usuario()
         {
-            var kactus = new KBiIxnonor();
-            kactus.Set_Appserver("127.0.0.1:18090", "KBiIxnonor");
-            object datos;
-            string error;
-            Assert.Equal(0, kactus.ProgramLogin(new object[] { "ADMIN" }, out datos, out error));
-            Assert.Equal(new object[] { "ADMIN" }, datos);
-            kactus.Dispose();
+            using (var kactus = Nuevo())
+            {
+                object datos;
+                string error;
+                Assert.Equal(0, kactus.ProgramLogin(new object[] { "ADMIN" }, out datos, out error));
+                Assert.Equal(new object[] { "ADMIN" }, datos);
+            }
         }
 
         [Fact]
         public void ProgramLogin_rechazado_devuelve_1_y_el_texto_del_servidor()
         {
-            var kactus = new KBiIxnonor();
-            kactus.Set_Appserver("127.0.0.1:18090", "KBiIxnonor");
-            object datos;
-            string error;
-            Assert.Equal(1, kactus.ProgramLogin(new object[] { "" }, out datos, out error));
-            Assert.Contains("Usuario vacio", error);
-            kactus.Dispose();
+            using (var kactus = Nuevo())
+            {
+                object datos;
+                string error;
+                Assert.Equal(1, kactus.ProgramLogin(new object[] { "" }, out datos, out error));
+                Assert.Contains("Usuario vacio", error);
+            }
         }
 
         [Fact]
@@ -76,9 +97,8 @@ namespace KBiIxnonorBD.Tests
         [Fact]
         public void ActualizarSalidas_antes_del_login_es_COMException_con_el_texto_de_la_falla()
         {
-            using (var kactus = new KBiIxnonor())
+            using (var kactus = Nuevo())
             {
-                kactus.Set_Appserver("127.0.0.1:18090", "KBiIxnonor");
                 var ex = Assert.Throws<COMException>(() => kactus.ActualizarSalidas("NOMINA"));
                 Assert.Contains("no hay sesion iniciada", ex.Message);
                 object datos;
@@ -155,23 +175,13 @@ namespace KBiIxnonorBD.Tests
             }
         }
 
-        static ServiceHost Reabrir(int puerto)
-        {
-            for (int intento = 0; ; intento++)
-            {
-                try { return ServidorKBiIxnonor.Abrir(puerto, "KBiIxnonor"); }
-                catch (Exception) when (intento < 30) { Thread.Sleep(1000); }
-            }
-        }
-
         [Fact]
         public void Conexion_perdida_reconecta_en_EjecutarSQL_y_avisa_en_Generic()
         {
-            var host = Reabrir(18091);
-            using (var kactus = Conectar(18091, "RECONEXION"))
+            using (var kactus = Conectar())
             {
                 host.Close();
-                host = Reabrir(18091);
+                host = Abrir(puerto);
                 object datos;
                 string error;
                 Assert.Equal(0, kactus.EjecutarSQL(new object[] { "select 2" }, out datos, out error));
