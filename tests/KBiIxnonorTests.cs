@@ -72,6 +72,8 @@ namespace KBiIxnonorBD.Tests
                 string error;
                 Assert.Equal(1, kactus.ProgramLogin(new object[] { "" }, out datos, out error));
                 Assert.Contains("Usuario vacio", error);
+                host.Close();
+                Assert.Equal(1, kactus.ProgramLogin(new object[] { "ADMIN" }, out datos, out error));
             }
         }
 

@@ -277,13 +277,13 @@ namespace KBiIxnonorBD
             {
                 p_data_out = (Object)0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = (Object)0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
