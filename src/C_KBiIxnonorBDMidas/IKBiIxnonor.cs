@@ -8,7 +8,7 @@ namespace KBiIxnonorBD
 	[Guid("2DD693B0-A141-47BA-BFAF-1F9104463D7F")]
 	public interface IKBiIxnonor
 	{
-		void Set_Appserver(String valueA, String valueB);
+		void Set_Appserver(String servidor, String servicio);
 		int ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);
 		int Generic(Object pDataIN, out Object pDataOUT);
 		DateTime BuscarFechaServidor();

@@ -19,15 +19,15 @@ namespace KBiIxnonorBD
         Object g_data_in;
         Object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_servicio;
 
         public KBiIxnonor() { }
 
 
         private void InicializaServer()
         {
-            Set_Appserver(this.g_valueA, this.g_valueB);
+            Set_Appserver(this.g_servidor, this.g_servicio);
 
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
                 throw new COMException(this.g_Txterror);
@@ -248,11 +248,11 @@ namespace KBiIxnonorBD
 
         #region IKBiGuate Members
 
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String servidor, String servicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            var disc = new ServiceWrapper<IKBiIxnonorWCF>(valueA, valueB);
+            g_servidor = servidor;
+            g_servicio = servicio;
+            var disc = new ServiceWrapper<IKBiIxnonorWCF>(servidor, servicio);
             com = disc.Channel;
 
         }
