@@ -246,7 +246,7 @@ namespace KBiIxnonorBD
 
         #endregion
 
-        #region IKBiGuate Members
+        #region IKBiIxnonor Members
 
         public void Set_Appserver(String servidor, String servicio)
         {
