@@ -252,8 +252,7 @@ namespace KBiIxnonorBD
         {
             g_servidor = servidor;
             g_servicio = servicio;
-            var disc = new ServiceWrapper<IKBiIxnonorWCF>(servidor, servicio);
-            com = disc.Channel;
+            com = new ServiceWrapper<IKBiIxnonorWCF>(servidor, servicio).Channel;
 
         }
 
@@ -275,13 +274,13 @@ namespace KBiIxnonorBD
             }
             catch (CommunicationException e)
             {
-                p_data_out = (Object)0;
+                p_data_out = 0;
                 p_txtError = e.Message;
                 return 1;
             }
             catch (TimeoutException e)
             {
-                p_data_out = (Object)0;
+                p_data_out = 0;
                 p_txtError = e.Message;
                 return 1;
             }
@@ -412,8 +411,7 @@ namespace KBiIxnonorBD
             try
             {
                 object[] parametros = (object[])pDataIN;
-                int valor = com.GenerarRMT(parametros);
-                return valor;
+                return com.GenerarRMT(parametros);
             }
             catch (FaultException en)
             {
