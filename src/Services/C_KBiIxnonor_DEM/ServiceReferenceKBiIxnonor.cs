@@ -8,30 +8,30 @@ namespace KBiIxnonorBD.ServiceReference {
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKBiIxnonorWCF/AS_ApplyUpdates", ReplyAction="http://kactus/IKBiIxnonorWCF/AS_ApplyUpdatesResponse")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
-        object @AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData);
+        object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKBiIxnonorWCF/AS_GetRecords", ReplyAction="http://kactus/IKBiIxnonorWCF/AS_GetRecordsResponse")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
-        object @AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData);
+        object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKBiIxnonorWCF/AS_DataRequest", ReplyAction="http://kactus/IKBiIxnonorWCF/AS_DataRequestResponse")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
-        object @AS_DataRequest(string ProviderName, object[] Data);
+        object AS_DataRequest(string ProviderName, object[] Data);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKBiIxnonorWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKBiIxnonorWCF/AS_GetProviderNamesResponse")]
-        object @AS_GetProviderNames();
+        object AS_GetProviderNames();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKBiIxnonorWCF/AS_GetParams", ReplyAction="http://kactus/IKBiIxnonorWCF/AS_GetParamsResponse")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
-        object @AS_GetParams(string ProviderName, ref object OwnerData);
+        object AS_GetParams(string ProviderName, ref object OwnerData);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKBiIxnonorWCF/AS_RowRequest", ReplyAction="http://kactus/IKBiIxnonorWCF/AS_RowRequestResponse")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
-        object @AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData);
+        object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKBiIxnonorWCF/AS_Execute", ReplyAction="http://kactus/IKBiIxnonorWCF/AS_ExecuteResponse")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
-        void @AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData);
+        void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKBiIxnonorWCF/ProgramLogin", ReplyAction="http://kactus/IKBiIxnonorWCF/ProgramLoginResponse")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
